@@ -1,0 +1,16 @@
+namespace NHibernateUsingApp.DataAccess.Entities.Entities
+{
+    /// <summary>
+    /// Holds one genre-book pairing by ids only; one instance per link.
+    /// </summary>
+    public class BookGanreRelationship : IEntity
+    {
+        public BookGanreRelationship()
+        {
+        }
+
+        public virtual int GanreId { get; set; }
+
+        public virtual int BookId { get; set; }
+    }
+}

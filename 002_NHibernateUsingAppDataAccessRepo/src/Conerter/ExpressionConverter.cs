@@ -1,0 +1,66 @@
+using System;
+using System.Linq.Expressions;
+
+namespace NHibernateUsingApp.DataAccess.Repositories.Conerter
+{
+    /// <summary>
+    /// Rewrites simple predicates of the form x.Prop op value from one type to another by property
+    /// name.
+    /// </summary>
+    public class ExpressionConverter
+    {
+        /// <summary>
+        /// The body must be a binary expression whose left side is a member access, or the casts
+        /// throw InvalidCastException.
+        /// </summary>
+        public static Expression<Func<TOut, bool>> PredicateConvert<TIn, TOut>(Expression<Func<TIn, bool>> predicate)
+        {
+            BinaryExpression predicateBody = (BinaryExpression)predicate.Body;
+            MemberExpression property = (MemberExpression)predicateBody.Left;
+
+            ParameterExpression parameterExp = Expression.Parameter(typeof(TOut), "param");
+
+            // TOut needs a property with the same name, or Expression.Property throws
+            // ArgumentException.
+            var temp = Expression.Property(parameterExp, property.Member.Name);
+
+            // The right operand is reused as is, so captured values carry over unchanged.
+            var compareExpression = predicateBody.Update(temp, predicateBody.Conversion, predicateBody.Right);
+
+            var cnv = Expression.Lambda<Func<TOut, bool>>(compareExpression, parameterExp);
+            return cnv;
+        }
+
+        private static System.Reflection.PropertyInfo GetPropertyInfo(MemberExpression member)
+        {
+            System.Reflection.PropertyInfo pi = member.Member as System.Reflection.PropertyInfo;
+            return pi;
+        }
+        public static string GetLeftProperty<TIn>(Expression<Func<TIn, bool>> predicate)
+        {
+            Type type = typeof(TIn);
+
+            if (!(predicate.Body is BinaryExpression body) ||
+                !(body.Left is MemberExpression member))
+                throw new ArgumentException(
+                    $"Expression {predicate} refers to a method, not a property.");
+
+            // Returns an empty string when the left member is a field rather than a property.
+            return GetPropertyInfo(member)?.Name ?? string.Empty;
+        }
+
+        public static object GetRightProperty<TIn>(Expression<Func<TIn, bool>> predicate)
+        {
+            Type type = typeof(TIn);
+
+            if (!(predicate.Body is BinaryExpression body) ||
+                !(body.Right is MemberExpression member))
+                throw new ArgumentException(
+                    $"Expression {predicate} refers to a method, not a property.");
+
+            // Reads the closure object holding a captured variable, not the variable's own value;
+            // gives an empty string otherwise.
+            return (member.Expression as ConstantExpression)?.Value ?? string.Empty;
+        }
+    }
+}
