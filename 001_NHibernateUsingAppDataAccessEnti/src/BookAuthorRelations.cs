@@ -12,5 +12,15 @@ namespace NHibernateUsingApp.DataAccess.Entities.Entities
         public virtual int AuthorId { get; set; }
 
         public virtual int BookId { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            return obj is BookAuthorRelations other && other.AuthorId == AuthorId && other.BookId == BookId;
+        }
+
+        public override int GetHashCode()
+        {
+            return System.HashCode.Combine(AuthorId, BookId);
+        }
     }
 }

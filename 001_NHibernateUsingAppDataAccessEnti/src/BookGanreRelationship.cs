@@ -12,5 +12,15 @@ namespace NHibernateUsingApp.DataAccess.Entities.Entities
         public virtual int GanreId { get; set; }
 
         public virtual int BookId { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            return obj is BookGanreRelationship other && other.GanreId == GanreId && other.BookId == BookId;
+        }
+
+        public override int GetHashCode()
+        {
+            return System.HashCode.Combine(GanreId, BookId);
+        }
     }
 }

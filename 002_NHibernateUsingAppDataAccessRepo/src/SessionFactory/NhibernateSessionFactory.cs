@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using NHibernate;
 using NHibernate.Cfg;
 
@@ -11,12 +12,12 @@ namespace NHibernateUsingApp.DataAccess.Repositories.SessionFactory
     public class NhibernateSessionFactory : INhibernateSessionFactory
     {
         private bool isDisposed = false;
-        const string configurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Configuration\nhibernate.config.xml";
-        const string authorConfigurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Mapper\authorentity.mapper.xml";
-        const string bookConfigurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Mapper\bookentity.mapper.xml";
-        const string ganreConfigurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Mapper\ganreentity.mapper.xml";
-        const string bookganreConfigurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Mapper\bookganreentity.mapper.xml";
-        const string bookauthorConfigurePath = @"E:\Учеба\УИП\NHibernateUsingApp\NHibernateUsingApp.DataAccess.Entities\Nhibernate\Mapper\bookauthorentity.mapper.xml";
+        static readonly string configurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Configuration", "nhibernate.config.xml");
+        static readonly string authorConfigurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Mapper", "authorentity.mapper.xml");
+        static readonly string bookConfigurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Mapper", "bookentity.mapper.xml");
+        static readonly string ganreConfigurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Mapper", "ganreentity.mapper.xml");
+        static readonly string bookganreConfigurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Mapper", "bookganreentity.mapper.xml");
+        static readonly string bookauthorConfigurePath = Path.Combine(AppContext.BaseDirectory, "Nhibernate", "Mapper", "bookauthorentity.mapper.xml");
 
         /// <summary>
         /// Lazy builds the factory on first use and thread-safely, so the costly Configuration

@@ -1,0 +1,6 @@
+namespace NHibernateUsingApp.DataAccess.Entities.Entities
+{
+    public interface IEntity
+    {
+    }
+}
