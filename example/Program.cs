@@ -54,7 +54,7 @@ namespace NHibernateUsingApp.Example
             Console.WriteLine($"{readAuthor.AuthorName} wrote {string.Join(", ", readAuthor.Books.Select(b => b.Title))}");
 
             var all = Read<BookEntity, BookEntity[]>(r => r.GetAllEntities().ToArray());
-            Console.WriteLine($"All books: {string.Join(", ", all.Select(b => $"{b.BookId} {b.Title}"))}");
+            Console.WriteLine($"All books: {all.Length}, among them {book.BookId} and {second.BookId}: {all.Count(b => b.BookId == book.BookId || b.BookId == second.BookId) == 2}");
 
             string title = "Anna Karenina";
             var found = Read<BookEntity, BookEntity[]>(r => r.GetByPredicate(m => m.Title == title).ToArray());
