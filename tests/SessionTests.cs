@@ -1,4 +1,3 @@
-using System.Linq;
 using NHibernateUsingApp.DataAccess.Entities.Entities;
 using NHibernateUsingApp.DataAccess.Repositories.SessionFactory;
 using NHibernateUsingApp.DataAccess.Repositories.UnityOfWork;
