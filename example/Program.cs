@@ -19,8 +19,8 @@ namespace NHibernateUsingApp.Example
     {
         private static readonly NhibernateSessionFactory _sessionFactory = new NhibernateSessionFactory();
 
-        // Create, Update and Delete end their unit of work, whose session is then disposed, so each
-        // call gets a new one.
+        // Create, Update and Delete end their unit of work and dispose its session; each call here
+        // gets a unit of work of its own.
         private static LibraryRepository<TEntity, BookModel> Repository<TEntity>() =>
             new LibraryRepository<TEntity, BookModel>(new NhibernateUnitOfWork(_sessionFactory));
 

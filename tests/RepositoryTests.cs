@@ -128,6 +128,18 @@ namespace NHibernateUsingApp.DataAccess.Tests
         }
 
         [Fact]
+        public void OneRepository_CreatesUpdatesAndFilters_InTurn()
+        {
+            var repository = Repository<BookEntity>();
+            var book = new BookEntity { Title = Guid.NewGuid().ToString(), Price = 12.5m, Count = 2 };
+            repository.Create(book);
+            book.Price = 30m;
+            repository.Update(book);
+
+            Assert.Equal(30m, Assert.Single(repository.GetByPredicate(m => m.Title == book.Title)).Price);
+        }
+
+        [Fact]
         public void Delete_RemovesTheRow()
         {
             var (author, _) = CreateAuthorAndGanre();

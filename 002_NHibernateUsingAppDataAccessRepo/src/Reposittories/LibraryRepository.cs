@@ -58,6 +58,7 @@ namespace NHibernateUsingApp.DataAccess.Repositories.Reposittories
         {
             var cnv = ExpressionConverter.PredicateConvert<TModel, TEntity>(expression);
 
+            _nhibernateUOW.BeginTransaction();
             var books = Session.Query<TEntity>().Where(cnv).ToList();
 
             var books1 = Session.Query<TEntity>().ToList();

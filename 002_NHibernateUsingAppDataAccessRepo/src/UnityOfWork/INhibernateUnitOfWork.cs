@@ -5,7 +5,8 @@ namespace NHibernateUsingApp.DataAccess.Repositories.UnityOfWork
     public interface INhibernateUnitOfWork
     {
         /// <summary>
-        /// Opened when the unit of work is created and disposed by Commit or Rollback.
+        /// Opened when the unit of work is created, disposed by Commit or Rollback and opened again
+        /// by the next BeginTransaction.
         /// </summary>
         ISession CurrentSession { get; }
         ITransaction BeginTransaction();

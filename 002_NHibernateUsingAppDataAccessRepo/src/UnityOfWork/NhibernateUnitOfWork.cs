@@ -4,8 +4,8 @@ using NHibernateUsingApp.DataAccess.Repositories.SessionFactory;
 namespace NHibernateUsingApp.DataAccess.Repositories.UnityOfWork
 {
     /// <summary>
-    /// Holds one session and at most one transaction; Commit or Rollback disposes the session, so
-    /// an instance serves a single unit of work.
+    /// Holds one session and at most one transaction; Commit or Rollback disposes the session, and
+    /// the next BeginTransaction opens a new one, so an instance serves one unit of work at a time.
     /// </summary>
     public class NhibernateUnitOfWork : INhibernateUnitOfWork
     {
@@ -22,6 +22,11 @@ namespace NHibernateUsingApp.DataAccess.Repositories.UnityOfWork
         {
             // Repeated calls return the same transaction, so nested BeginTransaction calls share
             // one commit.
+            if (!CurrentSession.IsOpen)
+            {
+                CurrentSession = _nhibernateSessionFactory.OpenSession();
+                _transaction = null;
+            }
             if (_transaction == null)
             {
                 _transaction = CurrentSession.BeginTransaction();
