@@ -22,24 +22,20 @@ namespace NHibernateUsingApp.DataAccess.Repositories.Conerter
 
             // TOut needs a property with the same name, or Expression.Property throws
             // ArgumentException.
-            var temp = Expression.Property(parameterExp, property.Member.Name);
+            var propertyExp = Expression.Property(parameterExp, property.Member.Name);
 
             // The right operand is reused as is, so captured values carry over unchanged.
-            var compareExpression = predicateBody.Update(temp, predicateBody.Conversion, predicateBody.Right);
+            var compareExpression = predicateBody.Update(propertyExp, predicateBody.Conversion, predicateBody.Right);
 
-            var cnv = Expression.Lambda<Func<TOut, bool>>(compareExpression, parameterExp);
-            return cnv;
+            return Expression.Lambda<Func<TOut, bool>>(compareExpression, parameterExp);
         }
 
         private static System.Reflection.PropertyInfo GetPropertyInfo(MemberExpression member)
         {
-            System.Reflection.PropertyInfo pi = member.Member as System.Reflection.PropertyInfo;
-            return pi;
+            return member.Member as System.Reflection.PropertyInfo;
         }
         public static string GetLeftProperty<TIn>(Expression<Func<TIn, bool>> predicate)
         {
-            Type type = typeof(TIn);
-
             if (!(predicate.Body is BinaryExpression body) ||
                 !(body.Left is MemberExpression member))
                 throw new ArgumentException(
@@ -51,8 +47,6 @@ namespace NHibernateUsingApp.DataAccess.Repositories.Conerter
 
         public static object GetRightProperty<TIn>(Expression<Func<TIn, bool>> predicate)
         {
-            Type type = typeof(TIn);
-
             if (!(predicate.Body is BinaryExpression body) ||
                 !(body.Right is MemberExpression member))
                 throw new ArgumentException(
