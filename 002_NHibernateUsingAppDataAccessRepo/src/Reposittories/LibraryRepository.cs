@@ -56,14 +56,10 @@ namespace NHibernateUsingApp.DataAccess.Repositories.Reposittories
         /// </summary>
         public IEnumerable<TEntity> GetByPredicate(Expression<Func<TModel, bool>> expression)
         {
-            var cnv = ExpressionConverter.PredicateConvert<TModel, TEntity>(expression);
+            var predicate = ExpressionConverter.PredicateConvert<TModel, TEntity>(expression);
 
             _nhibernateUOW.BeginTransaction();
-            var books = Session.Query<TEntity>().Where(cnv).ToList();
-
-            var books1 = Session.Query<TEntity>().ToList();
-
-            return books;
+            return Session.Query<TEntity>().Where(predicate).ToList();
         }
 
         /// <summary>
